@@ -25,6 +25,7 @@ namespace Allador.Windows.Forms.Db
 			ePrototyping = 0,
 			eNew = 1,
 			eEdit = 2,
+			eNone = 3,
 		}
 
 		#region Protected members
