@@ -194,6 +194,8 @@ namespace Allador.Windows.Forms.Db
 		/// </summary>
 		protected virtual void OnReloadDialog(DbOperation operation)
 		{
+			// The new row keeps the table the caller set.
+			string sTableName = TableName;
 			if( operation == DbOperation.eEdit )
 			{
 				// The key is saved before the row is replaced so that the record just saved is
@@ -202,6 +204,7 @@ namespace Allador.Windows.Forms.Db
 				m_ControlArray = new ArrayList();
 				m_DbRow = new CDbRow();
 				m_DbRow.DbObjectFactory = m_DbObjectFactory;
+				m_DbRow.TableName = sTableName;
 				DbKey = oKey;
 
 				Operation = DbOperation.eEdit;
@@ -212,6 +215,7 @@ namespace Allador.Windows.Forms.Db
 				m_ControlArray = new ArrayList();
 				m_DbRow = new CDbRow();
 				m_DbRow.DbObjectFactory = m_DbObjectFactory;
+				m_DbRow.TableName = sTableName;
 
 				Operation = DbOperation.eNew;
 				InitNew();
