@@ -46,6 +46,7 @@ namespace Allador.Windows.Forms.Db
 			if (!DesignMode)
 			{
 				m_DbRow.DbObjectFactory = DbObjectFactory;
+				ParentForm.FormClosing += new FormClosingEventHandler(CDbDialogEmbedded_FormClosing);
 			}
 		}
 
