@@ -18,6 +18,7 @@ namespace Example
 		public ContactDialog()
 		{
 			Text = "Contact";
+			ClientSize = new Size(480, 170);
 			AddField("Name:", m_textBoxName, 16);
 			AddField("Phone:", m_textBoxPhone, 46);
 			AddField("Birthday:", m_dateBirthday, 76);
