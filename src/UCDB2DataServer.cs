@@ -196,6 +196,18 @@ namespace Allador.Windows.Forms.Db
 
 			try
 			{
+				// The databases are listed on a connection to the page's server without a database.
+				this.comboBoxDatabase.Text = string.Empty;
+				using (DbConnection conn = m_dbProviderFactory.CreateConnection())
+				{
+					conn.ConnectionString = GetConnectionString();
+					conn.Open();
+					foreach (DataRow Row in conn.GetSchema("Databases").Rows)
+					{
+						this.comboBoxDatabase.Items.Add(Row["database_name"].ToString());
+					}
+				}
+				this.comboBoxDatabase.Text = oldText;
 			}
 			catch (Exception exc)
 			{

@@ -90,6 +90,11 @@ namespace Allador.Windows.Forms.Db.Properties
 			get { return ResourceManager.GetString("IDS_ORACLE_AUTHENTIFICATION", resourceCulture); }
 		}
 
+		internal static string IDS_SERVER_AUTHENTIFICATION
+		{
+			get { return ResourceManager.GetString("IDS_SERVER_AUTHENTIFICATION", resourceCulture); }
+		}
+
 		internal static string IDS_TEST_FAILED
 		{
 			get { return ResourceManager.GetString("IDS_TEST_FAILED", resourceCulture); }
