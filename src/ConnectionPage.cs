@@ -1,15 +1,11 @@
-using System;
-using System.Data.Common;
 using System.Drawing;
 using System.Windows.Forms;
-using Allador.Data.Common;
-using Allador.Windows.Forms.Db.Properties;
 
 namespace Allador.Windows.Forms.Db
 {
 	/// <summary>
-	/// What the pages of CDbDatasourcePicker that are laid out in code share: the heading, the
-	/// placing of fields, the sign-in combo and the connection test.
+	/// What the pages of CDbDatasourcePicker that are laid out in code share: the heading and the
+	/// placing of fields.
 	/// </summary>
 	internal static class ConnectionPage
 	{
@@ -51,74 +47,6 @@ namespace Allador.Windows.Forms.Db
 			control.TabIndex = nTabIndex;
 			parent.Controls.Add(control);
 			return control;
-		}
-
-		public static void SelectAuthentificationMethod(ComboBox comboBox, CDbObjectFactory.eAuthentificationMethod authentificationMethod)
-		{
-			foreach (AuthentificationMethodItem item in comboBox.Items)
-			{
-				if (item.AuthentificationMethod == authentificationMethod)
-				{
-					comboBox.SelectedItem = item;
-					return;
-				}
-			}
-		}
-
-		/// <summary>
-		/// eNone when nothing is selected.
-		/// </summary>
-		public static CDbObjectFactory.eAuthentificationMethod GetSelectedAuthentificationMethod(ComboBox comboBox)
-		{
-			CDbObjectFactory.eAuthentificationMethod method = CDbObjectFactory.eAuthentificationMethod.eNone;
-			if (comboBox.SelectedItem != null)
-			{
-				method = ((AuthentificationMethodItem)comboBox.SelectedItem).AuthentificationMethod;
-			}
-			return method;
-		}
-
-		/// <summary>
-		/// Opens and closes a connection of the factory with the string, then runs testDb when
-		/// set. Unless silent, a message box says how it went. True when the connection opened and
-		/// testDb, if any, passed.
-		/// </summary>
-		public static bool TestConnection(DbProviderFactory dbProviderFactory, VerifyDatabase testDb, string sConnectionString, bool bSilentMode)
-		{
-			bool bResult = false;
-			if (sConnectionString != string.Empty)
-			{
-				try
-				{
-					string sStatusMessage = string.Empty;
-					using (DbConnection conn = dbProviderFactory.CreateConnection())
-					{
-						conn.ConnectionString = sConnectionString;
-						conn.Open();
-					}
-					bResult = (testDb == null) || testDb(sConnectionString, ref sStatusMessage);
-
-					if (!bSilentMode)
-					{
-						if (bResult)
-						{
-							MessageBox.Show(Resources.IDS_TEST_SUCCESSFUL, Resources.IDS_DSPICKER_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Information);
-						}
-						else
-						{
-							MessageBox.Show(sStatusMessage, Resources.IDS_DSPICKER_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
-						}
-					}
-				}
-				catch (Exception exc)
-				{
-					if (!bSilentMode)
-					{
-						MessageBox.Show(Resources.IDS_TEST_FAILED + ":\n\n" + exc.Message, Resources.IDS_DSPICKER_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-					}
-				}
-			}
-			return bResult;
 		}
 	}
 }
