@@ -88,17 +88,9 @@ namespace Allador.Windows.Controls.Db
 			using (DbConnection connection = dbObjectFactory.CreateConnection())
 			{
 				connection.Open();
-				DbCommand command = connection.CreateCommand();
-				List<string> conditions = new List<string>();
-				foreach (CDbValueBase keyValue in ((CDbKey)item.Tag).KeyValues)
-				{
-					DbParameter parameter = command.CreateParameter();
-					parameter.ParameterName = "@" + keyValue.AttributeName;
-					parameter.Value = keyValue.Value ?? DBNull.Value;
-					command.Parameters.Add(parameter);
-					conditions.Add(keyValue.AttributeName + " = " + parameter.ParameterName);
-				}
-				command.CommandText = "SELECT " + string.Join(", ", columns) + " FROM " + sTableName + " WHERE " + string.Join(" AND ", conditions);
+				CDbKey dbKey = (CDbKey)item.Tag;
+				DbCommand command = CDbRow.CreateCommand(connection, null,
+					"SELECT " + string.Join(", ", columns) + " FROM " + sTableName + " WHERE " + dbKey.KeyCondition(), dbKey.KeyValues);
 
 				using (DbDataReader reader = command.ExecuteReader())
 				{

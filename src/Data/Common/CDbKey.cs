@@ -42,6 +42,14 @@ namespace Allador.Data.Common
 		}
 
 		/// <summary>
+		/// "a = @a AND b = @b": the WHERE condition of the key, with its values as parameters.
+		/// </summary>
+		internal string KeyCondition()
+		{
+			return CDbRow.JoinNames(m_KeyValues, "{0} = @{0}", " AND ");
+		}
+
+		/// <summary>
 		/// Null when the key has no attribute of that name.
 		/// </summary>
 		public CDbValueBase GetDbValue(string sAttributeName)

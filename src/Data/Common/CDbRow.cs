@@ -89,7 +89,7 @@ namespace Allador.Data.Common
 			{
 				connection.Open();
 				DbCommand command = CreateCommand(connection, null,
-					"SELECT " + JoinNames(m_DataValues, "{0}", ", ") + " FROM " + TableName + " WHERE " + KeyCondition(), DbKey.KeyValues);
+					"SELECT " + JoinNames(m_DataValues, "{0}", ", ") + " FROM " + TableName + " WHERE " + DbKey.KeyCondition(), DbKey.KeyValues);
 				using (DbDataReader reader = command.ExecuteReader())
 				{
 					if (!reader.Read())
@@ -151,7 +151,7 @@ namespace Allador.Data.Common
 			StampLocking();
 			List<CDbValueBase> values = new List<CDbValueBase>(m_DataValues);
 			values.AddRange(DbKey.KeyValues);
-			string sSql = "UPDATE " + TableName + " SET " + JoinNames(m_DataValues, "{0} = @{0}", ", ") + " WHERE " + KeyCondition();
+			string sSql = "UPDATE " + TableName + " SET " + JoinNames(m_DataValues, "{0} = @{0}", ", ") + " WHERE " + DbKey.KeyCondition();
 			return Execute(dbTransaction, sSql, values);
 		}
 
@@ -193,7 +193,7 @@ namespace Allador.Data.Common
 			CDbValueDateTime stored = new CDbValueDateTime(m_sDateAttribute, true);
 			stored.DateTimeFormat = CDbValueDateTime.DtFormat.dtSecond;
 			stored.Value = CreateCommand(connection, dbTransaction,
-				"SELECT " + m_sDateAttribute + " FROM " + TableName + " WHERE " + KeyCondition(), DbKey.KeyValues).ExecuteScalar();
+				"SELECT " + m_sDateAttribute + " FROM " + TableName + " WHERE " + DbKey.KeyCondition(), DbKey.KeyValues).ExecuteScalar();
 			return !Equals(stored.Value, m_LoadedDate);
 		}
 
@@ -226,7 +226,11 @@ namespace Allador.Data.Common
 			return bRc;
 		}
 
-		private DbCommand CreateCommand(DbConnection connection, DbTransaction dbTransaction, string sSql, IEnumerable<CDbValueBase> values)
+		/// <summary>
+		/// A command on the connection (in the transaction, if any) with each value as the
+		/// parameter "@" + its attribute name.
+		/// </summary>
+		internal static DbCommand CreateCommand(DbConnection connection, DbTransaction dbTransaction, string sSql, IEnumerable<CDbValueBase> values)
 		{
 			DbCommand command = connection.CreateCommand();
 			command.Transaction = dbTransaction;
@@ -241,12 +245,7 @@ namespace Allador.Data.Common
 			return command;
 		}
 
-		private string KeyCondition()
-		{
-			return JoinNames(DbKey.KeyValues, "{0} = @{0}", " AND ");
-		}
-
-		private static string JoinNames(List<CDbValueBase> values, string sFormat, string sSeparator)
+		internal static string JoinNames(List<CDbValueBase> values, string sFormat, string sSeparator)
 		{
 			return string.Join(sSeparator, values.ConvertAll(v => string.Format(sFormat, v.AttributeName)).ToArray());
 		}
