@@ -165,8 +165,8 @@ namespace Allador.Windows.Forms.Db
                             m_bHasWritePermission = true;
                             break;
                         }
-                        // An undefined enum value ends up here; the catch below only traces it, so
-                        // the dialog still opens.
+                        // An undefined enum value ends up here; the catch below traces it, so the
+                        // dialog still opens.
                         default:
                         {
                             throw new ArgumentOutOfRangeException(
@@ -181,8 +181,9 @@ namespace Allador.Windows.Forms.Db
             catch (Exception ex)
 			{
                 // Every failure during Load is traced and swallowed, so the dialog shows even when
-                // the record could not be read.
+                // the record could not be read; the controls follow the permission known so far.
                 CTrace.TraceException(ex.StackTrace, ex.Message, string.Empty);
+                EnableControls();
 			}
 		}
 		#endregion
@@ -466,10 +467,10 @@ namespace Allador.Windows.Forms.Db
 				}
 			}
 
-			// Save-and-new is left as the designer set it. Only OK and save-and-edit depend on
-			// write rights.
+			// The three save buttons depend on write rights.
 			buttonOk.Enabled = HasWritePermission && Operation != DbOperation.ePrototyping;
 			buttonSaveAndEdit.Enabled = HasWritePermission && Operation != DbOperation.ePrototyping;
+			buttonSaveAndNew.Enabled = HasWritePermission && Operation != DbOperation.ePrototyping;
 		}
 		#endregion
 
@@ -596,9 +597,9 @@ namespace Allador.Windows.Forms.Db
 			// validated and written its value.
 			if( ValidateControls() && UpdateData() && QueryNewKey() )
 			{
-				DbConnection oDbConnection = m_DbObjectFactory.CreateConnection();
+				using DbConnection oDbConnection = m_DbObjectFactory.CreateConnection();
 				oDbConnection.Open();
-				DbTransaction oDbTransaction = oDbConnection.BeginTransaction();
+				using DbTransaction oDbTransaction = oDbConnection.BeginTransaction();
 				{
 					// The before hook, the row insert and the after hook share one transaction, so
 					// any false result rolls back all three.
@@ -616,8 +617,8 @@ namespace Allador.Windows.Forms.Db
 						oDbTransaction.Rollback();
 					}
 				}
-				// An exception between Open and Close skips both Rollback and Close. The caller
-				// traces the exception, and the connection is left to the provider.
+				// An exception before Close skips Rollback and Close; the using declarations then
+				// roll back and close, and the caller traces the exception.
 				oDbConnection.Close();
 			}
 			return bRc;
@@ -652,9 +653,9 @@ namespace Allador.Windows.Forms.Db
                     {
                         if (UpdateData())
                         {
-                            DbConnection oDbConnection = m_DbObjectFactory.CreateConnection();
+                            using DbConnection oDbConnection = m_DbObjectFactory.CreateConnection();
                             oDbConnection.Open();
-                            DbTransaction oDbTransaction = oDbConnection.BeginTransaction();
+                            using DbTransaction oDbTransaction = oDbConnection.BeginTransaction();
                             {
                                 if (OnBeforeUpdateDb(oDbTransaction) && m_DbRow.UpdateDb(oDbTransaction))
                                 {

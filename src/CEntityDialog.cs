@@ -147,9 +147,12 @@ namespace Allador.Windows.Forms.Db
 						case CDbDialog.DbOperation.ePrototyping:
 							m_bHasWritePermission = true;
 							break;
+						// eNone runs no Init and asks for no permission; EnableControls disables OK.
+						case CDbDialog.DbOperation.eNone:
+							break;
 						default:
 							// This is caught below, so any other operation leaves the dialog open
-							// with EnableControls never called.
+							// with the controls read-only unless write permission was set.
 							throw new ArgumentOutOfRangeException("Operation must be eEdit or eNew.");
 					}
 
@@ -158,8 +161,10 @@ namespace Allador.Windows.Forms.Db
 			}
 			catch (Exception exc)
 			{
-				// Exceptions are traced and not rethrown, so a failed load still shows the dialog.
+				// Exceptions are traced and not rethrown, so a failed load still shows the dialog,
+				// its controls following the permission known so far.
 				CTrace.TraceException(exc.StackTrace, exc.Message, "");
+				EnableControls();
 			}
 		}
 

@@ -100,6 +100,8 @@ public class DbConfigDlg : Form
         {
             Builder.Remove("Password");
         }
+        // The MySQL and DB2 pages write the password under its short name.
+        Builder.Remove("Pwd");
 
         sResult = Builder.ConnectionString;
 
@@ -132,7 +134,7 @@ public class DbConfigDlg : Form
 
             if (Factory.Initialize(sProviderName, sConnectionString))
             {
-                DbConnection Connection = Factory.CreateConnection();
+                using DbConnection Connection = Factory.CreateConnection();
                 Connection.Open();
                 Connection.Close();
             }

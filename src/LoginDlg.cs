@@ -276,7 +276,9 @@ namespace Allador.Windows.Forms.Db
 				}
 				else
 				{
-					m_sConnectionStringNoUser = m_sDebugConnectionString;
+					// User and password of the debug string go to the fields, as the picker's do.
+					GetConnectionAttributes(m_sDebugConnectionString, ref m_sDatabase, ref m_sUsername, ref m_sPassword);
+					m_sConnectionStringNoUser = RemoveUsernamePassword(m_sDebugConnectionString);
 					m_sProviderName = m_sDebugProviderName;
 				}
 				LoadKnownConnections(strKeyName);
@@ -643,11 +645,12 @@ namespace Allador.Windows.Forms.Db
 			{
 				DbConnectionStringBuilder dbConnectionString = new DbConnectionStringBuilder();
 				dbConnectionString.ConnectionString = sConnectionString;
-				// Password
+				// Password, also under the short name the MySQL and DB2 pages write
 				if (dbConnectionString.ContainsKey("Password"))
 				{
 					dbConnectionString.Remove("Password");
 				}
+				dbConnectionString.Remove("Pwd");
 				// User ID
 				if (dbConnectionString.ContainsKey("User ID"))
 				{

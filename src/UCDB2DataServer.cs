@@ -328,7 +328,7 @@ namespace Allador.Windows.Forms.Db
 				{
 					string sStatusMessage = string.Empty;
 
-					DbConnection conn = m_dbProviderFactory.CreateConnection();
+					using DbConnection conn = m_dbProviderFactory.CreateConnection();
 					conn.ConnectionString = sConnectionString;
 					conn.Open();
 					conn.Close();
@@ -336,6 +336,10 @@ namespace Allador.Windows.Forms.Db
 					if ((TestDb != null))
 					{
 						bResult = TestDb(sConnectionString, ref sStatusMessage);
+					}
+					else
+					{
+						bResult = true;
 					}
 
 					if (!bSilentMode)
@@ -349,7 +353,6 @@ namespace Allador.Windows.Forms.Db
 							MessageBox.Show(sStatusMessage, Allador.Windows.Forms.Db.Properties.Resources.IDS_DSPICKER_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
 					}
-					bResult = true;
 				}
 				catch (Exception exc)
 				{

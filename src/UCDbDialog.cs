@@ -332,11 +332,11 @@ namespace Allador.Windows.Forms.Db
 				m_DbRow.QueryNewKey())
 			{
 				// Connection für schreibenden Zugriff öffnen
-				DbConnection cnn = m_DbObjectFactory.CreateConnection();
+				using DbConnection cnn = m_DbObjectFactory.CreateConnection();
 				// The insert and the hook share one transaction on a connection opened here, so a
 				// failing hook rolls back the inserted row.
 				cnn.Open();
-				DbTransaction dbTransaction = cnn.BeginTransaction();
+				using DbTransaction dbTransaction = cnn.BeginTransaction();
 
 				// Datenbank updaten
 				if (m_DbRow.InsertDb(dbTransaction))
@@ -352,8 +352,8 @@ namespace Allador.Windows.Forms.Db
 				{
 					dbTransaction.Rollback();
 				}
-				// The connection is only closed on the normal path; an exception from the insert
-				// or the hook leaves it open.
+				// An exception from the insert or the hook skips this; the using declarations then
+				// roll back and close.
 				cnn.Close();
 			}
 			return bResult;
@@ -410,11 +410,11 @@ namespace Allador.Windows.Forms.Db
 						if (UpdateData())
 						{
 							// Connection für schreibenden Zugriff öffnen
-							DbConnection cnn = m_DbObjectFactory.CreateConnection();
+							using DbConnection cnn = m_DbObjectFactory.CreateConnection();
 							// Update and hook share this transaction; a false result from either
 							// rolls both back.
 							cnn.Open();
-							DbTransaction dbTransaction = cnn.BeginTransaction();
+							using DbTransaction dbTransaction = cnn.BeginTransaction();
 
 							// Datenbank updaten
 							if (m_DbRow.UpdateDb(dbTransaction))

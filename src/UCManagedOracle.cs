@@ -261,7 +261,7 @@ public class UCManagedOracle : UserControl
         {
             try
             {
-                DbConnection Connection = m_DbProviderFactory.CreateConnection();
+                using DbConnection Connection = m_DbProviderFactory.CreateConnection();
                 Connection.ConnectionString = sConnectionString;
                 Connection.Open();
                 // Only whether the connection can be opened is checked. It is closed at once.

@@ -97,6 +97,27 @@ namespace Allador.Windows.Forms.Db.Tests
 		}
 
 		[Fact]
+		public void LoginDlg_DebugStringsCredentialsGoToTheFieldsAndAreNotStored()
+		{
+			// User ID and Password fill the fields; Uid and Pwd the user types again
+			var cases = new (string sDebug, string sShown)[] { (TestDb.ConnectionString(), "allador"), ("Server=127.0.0.1;Database=allador_test;Uid=allador;Pwd=allador", "") };
+			foreach (var c in cases)
+			{
+				Registry.CurrentUser.DeleteSubKeyTree(Key, false);
+				using (LoginDlg dlg = new LoginDlg { UserConfigKeyName = Key, DebugProviderName = TestDb.Provider, DebugConnectionString = c.sDebug })
+				{
+					dlg.Show();
+					Assert.Equal(c.sShown, Modal.Find<TextBox>(dlg, "textBoxUsername").Text);
+					Assert.Equal(c.sShown, Modal.Find<TextBox>(dlg, "textBoxPassword").Text);
+					Login(dlg, "allador", TestDb.Password);
+					Assert.Equal(DialogResult.OK, dlg.DialogResult);
+				}
+				string[] aNames = CConfigurationManager.GetValueNames(User, KnownKey);
+				Assert.DoesNotMatch("(?i)pwd|password", Read(KnownKey, aNames[0]));
+			}
+		}
+
+		[Fact]
 		public void LoginDlg_WithoutProviderOrStringDoesNothing()
 		{
 			foreach (string[] aStored in new[] { new[] { "", NoUser }, new[] { TestDb.Provider, "" } })
@@ -175,8 +196,13 @@ namespace Allador.Windows.Forms.Db.Tests
 				textBoxConnectionString.Text = TestDb.ConnectionString("allador_ro");
 				buttonOk.PerformClick();
 				Assert.Equal(DialogResult.OK, dlg.DialogResult);
+				Assert.Equal(NoUser + ";User ID=allador_ro", Read(Key, "connection_string"), ignoreCase: true);
+
+				// the MySQL and DB2 pages write Pwd
+				textBoxConnectionString.Text = "Server=127.0.0.1;Uid=allador_ro;Pwd=allador";
+				buttonOk.PerformClick();
 			}
-			Assert.Equal(NoUser + ";User ID=allador_ro", Read(Key, "connection_string"), ignoreCase: true);
+			Assert.Equal("Server=127.0.0.1;Uid=allador_ro", Read(Key, "connection_string"), ignoreCase: true);
 		}
 
 		[Fact]

@@ -18,6 +18,7 @@ namespace Allador.Windows.Forms.Db.Tests
 		public readonly CDbTextBox TextName = new CDbTextBox();
 		public readonly CDbDateControl Born = new CDbDateControl();
 		public bool Locking;
+		public string AfterSaveSql;
 
 		public PersonDialog()
 		{
@@ -53,6 +54,34 @@ namespace Allador.Windows.Forms.Db.Tests
 			Bind();
 			return base.InitEdit();
 		}
+
+		protected override bool OnAfterInsertDb(DbTransaction dbTransaction)
+		{
+			return Hook.Run(AfterSaveSql, dbTransaction);
+		}
+
+		protected override bool OnAfterUpdateDb(DbTransaction dbTransaction)
+		{
+			return Hook.Run(AfterSaveSql, dbTransaction);
+		}
+	}
+
+	/// <summary>
+	/// An after-save hook that writes more in the save's transaction.
+	/// </summary>
+	static class Hook
+	{
+		public static bool Run(string sSql, DbTransaction dbTransaction)
+		{
+			if (sSql != null)
+			{
+				DbCommand command = dbTransaction.Connection.CreateCommand();
+				command.Transaction = dbTransaction;
+				command.CommandText = sSql;
+				command.ExecuteNonQuery();
+			}
+			return true;
+		}
 	}
 
 	/// <summary>
@@ -61,6 +90,7 @@ namespace Allador.Windows.Forms.Db.Tests
 	class PersonControl : UCDbDialog
 	{
 		public readonly CDbTextBox TextName = new CDbTextBox();
+		public string AfterSaveSql;
 
 		public PersonControl()
 		{
@@ -83,6 +113,16 @@ namespace Allador.Windows.Forms.Db.Tests
 		public bool Save(DbTransaction dbTransaction)
 		{
 			return Operation == CDbDialog.DbOperation.eNew ? InsertDb(dbTransaction) : UpdateDb(dbTransaction);
+		}
+
+		protected override bool OnAfterInsertDb(DbTransaction dbTransaction)
+		{
+			return Hook.Run(AfterSaveSql, dbTransaction);
+		}
+
+		protected override bool OnAfterUpdateDb(DbTransaction dbTransaction)
+		{
+			return Hook.Run(AfterSaveSql, dbTransaction);
 		}
 	}
 
@@ -137,6 +177,14 @@ namespace Allador.Windows.Forms.Db.Tests
 		static void Insert(int nId, string sName, object born = null, string sChangedAt = null)
 		{
 			TestDb.Scalar("INSERT INTO rows_person (id, name, born, changed_at) VALUES (@p0, @p1, @p2, @p3)", nId, sName, born, sChangedAt);
+		}
+
+		/// <summary>
+		/// Fails when an unfinished transaction still holds the row.
+		/// </summary>
+		static void WriteAtOnce(string sSql)
+		{
+			TestDb.Scalar("SET STATEMENT innodb_lock_wait_timeout = 1 FOR " + sSql);
 		}
 
 		static object Column(string sColumn, int nId)
@@ -242,7 +290,10 @@ namespace Allador.Windows.Forms.Db.Tests
 		public void WithoutTheWriteGrant_FieldsAreReadOnlyAndOkIsDisabled()
 		{
 			Insert(1, "Anna");
-			foreach (PersonDialog dialog in new[] { Open(CDbDialog.DbOperation.eEdit, new CDbKey("id", 1), "allador_ro"), Open(CDbDialog.DbOperation.eNew, null, "allador_ro") })
+			// no factory: the permission lookup throws during Load
+			PersonDialog noFactory = new PersonDialog { Operation = CDbDialog.DbOperation.eNew, TableName = "rows_person" };
+			noFactory.Show();
+			foreach (PersonDialog dialog in new[] { Open(CDbDialog.DbOperation.eEdit, new CDbKey("id", 1), "allador_ro"), Open(CDbDialog.DbOperation.eNew, null, "allador_ro"), noFactory })
 			{
 				using (dialog)
 				{
@@ -331,6 +382,68 @@ namespace Allador.Windows.Forms.Db.Tests
 				Assert.Equal("Anka", entity.NameValue.Value);
 				Assert.Null(entity.BornValue.Value);
 				Assert.True(entity.Modified);
+			}
+		}
+
+		[Fact]
+		public void EntityDialog_IsReadOnlyWithoutEstablishedPermissionAndForNoOperation()
+		{
+			PersonEntity entity = new PersonEntity();
+			entity.NameValue.Value = "Anna";
+			// no factory: the permission lookup throws during Load
+			using (PersonEntityDialog dialog = new PersonEntityDialog { Entity = entity, Operation = CDbDialog.DbOperation.eEdit })
+			{
+				dialog.Show();
+				Assert.Equal("Anna", dialog.TextName.Text);
+				Assert.True(dialog.TextName.ReadOnly);
+				Assert.False(Modal.Find<Button>(dialog, "buttonOk").Enabled);
+			}
+			using (TraceCapture trace = new TraceCapture())
+			using (PersonEntityDialog dialog = new PersonEntityDialog { DbObjectFactory = TestDb.Factory(), Entity = entity, Operation = CDbDialog.DbOperation.eNone })
+			{
+				dialog.Show();
+				Assert.False(Modal.Find<Button>(dialog, "buttonOk").Enabled);
+				Assert.Empty(trace.Lines);
+			}
+		}
+
+		[Fact]
+		public void FailingSaveHook_RollsBackAndReleasesTheConnection()
+		{
+			const string sFailing = "INSERT INTO rows_missing VALUES (1)";
+			using (PersonDialog dialog = Open(CDbDialog.DbOperation.eNew))
+			{
+				dialog.AfterSaveSql = sFailing;
+				dialog.TextName.Text = "Anna";
+				dialog.Ok.PerformClick();
+				Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+			}
+			WriteAtOnce("INSERT INTO rows_person (id, name) VALUES (1, 'Other')");
+			using (PersonDialog dialog = Open(CDbDialog.DbOperation.eEdit, new CDbKey("id", 1)))
+			{
+				dialog.AfterSaveSql = sFailing;
+				dialog.TextName.Text = "Mine";
+				dialog.Ok.PerformClick();
+				Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+			}
+			WriteAtOnce("UPDATE rows_person SET name = 'Third' WHERE id = 1");
+			Assert.Equal("Third", Column("name", 1));
+
+			using (Form form = new Form())
+			{
+				PersonControl control = new PersonControl { DbObjectFactory = TestDb.Factory(), Operation = CDbDialog.DbOperation.eNew, TableName = "rows_person", AfterSaveSql = sFailing };
+				form.Controls.Add(control);
+				form.Show();
+				Assert.True(control.Init());
+				control.TextName.Text = "Anna";
+				Assert.ThrowsAny<DbException>(() => control.Save());
+				WriteAtOnce("INSERT INTO rows_person (id, name) VALUES (2, 'Other')");
+
+				control.Operation = CDbDialog.DbOperation.eEdit;
+				control.TextName.Text = "Mine";
+				Assert.ThrowsAny<DbException>(() => control.Save());
+				WriteAtOnce("UPDATE rows_person SET name = 'Third' WHERE id = 2");
+				Assert.Equal("Third", Column("name", 2));
 			}
 		}
 

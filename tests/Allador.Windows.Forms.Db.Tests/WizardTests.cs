@@ -177,6 +177,11 @@ namespace Allador.Windows.Forms.Db.Tests
 				Assert.StartsWith(Ids("IDS_TEST_FAILED"), Press(Button(page, "buttonTest")));
 				page.Password = "allador";
 				Assert.Equal(Ids("IDS_TEST_SUCCESSFUL"), Press(Button(page, "buttonTest")));
+				// the caller's test decides; without one an opened connection succeeds
+				picker.DbTest = new RejectingTest();
+				Assert.False(page.TestConnection(page.ConnectionString, true));
+				page.TestDb = null;
+				Assert.Equal(Ids("IDS_TEST_SUCCESSFUL"), Press(Button(page, "buttonTest")));
 
 				// the drop-down lists the server's databases and keeps the typed name
 				ComboBox comboBoxDatabase = Modal.Find<ComboBox>(page, "comboBoxDatabase");
