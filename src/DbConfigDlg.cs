@@ -69,8 +69,8 @@ public class DbConfigDlg : Form
     {
         if (UserConfigKeyName.Length > 0)
         {
-            textBoxProviderName.Text = CConfigurationManager.ReadConfigString(CConfigurationManager.Scope.User, UserConfigKeyName, "connection_provider", "");
-            textBoxConnectionString.Text = CConfigurationManager.ReadConfigString(CConfigurationManager.Scope.User, UserConfigKeyName, "connection_string", "");
+            textBoxProviderName.Text = CConfigurationManager.ReadConfigString(CConfigurationManager.Scope.eUser, UserConfigKeyName, "connection_provider", "");
+            textBoxConnectionString.Text = CConfigurationManager.ReadConfigString(CConfigurationManager.Scope.eUser, UserConfigKeyName, "connection_string", "");
         }
 
         // The originals are captured after loading so that OK can tell whether anything changed.
@@ -82,10 +82,10 @@ public class DbConfigDlg : Form
     {
         if (UserConfigKeyName.Length > 0)
         {
-            CConfigurationManager.WriteConfigString(CConfigurationManager.Scope.User, UserConfigKeyName, "connection_provider", textBoxProviderName.Text);
+            CConfigurationManager.WriteConfigString(CConfigurationManager.Scope.eUser, UserConfigKeyName, "connection_provider", textBoxProviderName.Text);
             // The password is stripped before writing, so it is never persisted and must be
             // supplied again.
-            CConfigurationManager.WriteConfigString(CConfigurationManager.Scope.User, UserConfigKeyName, "connection_string", RemoveUserPassword(textBoxConnectionString.Text));
+            CConfigurationManager.WriteConfigString(CConfigurationManager.Scope.eUser, UserConfigKeyName, "connection_string", RemoveUserPassword(textBoxConnectionString.Text));
         }
     }
 

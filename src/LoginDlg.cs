@@ -264,15 +264,15 @@ namespace Allador.Windows.Forms.Db
 				// field is still empty.
 				if (m_sUsername == string.Empty)
 					m_sUsername = CConfigurationManager.ReadConfigString(
-										CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_user", string.Empty);
+										CConfigurationManager.Scope.eUser, strKeyName, "connection_user", string.Empty);
 				// A debug connection string replaces the stored one and its provider for this
 				// session, and SaveSettings then leaves the stored values untouched.
 				if (string.IsNullOrEmpty(m_sDebugConnectionString))
 				{
 					m_sConnectionStringNoUser = CConfigurationManager.ReadConfigString(
-										CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_string", string.Empty);
+										CConfigurationManager.Scope.eUser, strKeyName, "connection_string", string.Empty);
 					m_sProviderName = CConfigurationManager.ReadConfigString(
-											CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_provider", string.Empty);
+											CConfigurationManager.Scope.eUser, strKeyName, "connection_provider", string.Empty);
 				}
 				else
 				{
@@ -295,15 +295,15 @@ namespace Allador.Windows.Forms.Db
 			{
 				String strKeyName = UserConfigKeyName + "\\" + this.Name;
 				CConfigurationManager.WriteConfigString(
-									CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_user", m_sUsername);
+									CConfigurationManager.Scope.eUser, strKeyName, "connection_user", m_sUsername);
 				// With a debug connection active only the user name and known connections are
 				// written back, so the stored connection survives debug sessions.
 				if (string.IsNullOrEmpty(m_sDebugConnectionString))
 				{
 					CConfigurationManager.WriteConfigString(
-										CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_string", m_sConnectionStringNoUser);
+										CConfigurationManager.Scope.eUser, strKeyName, "connection_string", m_sConnectionStringNoUser);
 					CConfigurationManager.WriteConfigString(
-										CConfigurationManager.Scope.CONFIG_USER, strKeyName, "connection_provider", m_sProviderName);
+										CConfigurationManager.Scope.eUser, strKeyName, "connection_provider", m_sProviderName);
 				}
 				SaveKnownConnections(strKeyName);
 			}
@@ -318,13 +318,13 @@ namespace Allador.Windows.Forms.Db
 			m_knownConnections.Clear();
 			// Each value name under KnownConnections is the timestamp it was saved with, and each
 			// value holds provider, connection string and user joined by '#'.
-			string[] names = CConfigurationManager.GetValueNames(CConfigurationManager.Scope.CONFIG_USER, sKeyName + "\\KnownConnections");
+			string[] names = CConfigurationManager.GetValueNames(CConfigurationManager.Scope.eUser, sKeyName + "\\KnownConnections");
 			if (names != null && names.Length > 0)
 			{
 				foreach (string sName in names)
 				{
 					string[] aValues = CConfigurationManager.ReadConfigString(
-						CConfigurationManager.Scope.CONFIG_USER, sKeyName + "\\KnownConnections", sName, string.Empty).Split(new char[] { '#' });
+						CConfigurationManager.Scope.eUser, sKeyName + "\\KnownConnections", sName, string.Empty).Split(new char[] { '#' });
 
 					// Assumes at least three '#'-separated parts; a value with fewer throws
 					// IndexOutOfRangeException, and a '#' inside the connection string shifts the
@@ -350,7 +350,7 @@ namespace Allador.Windows.Forms.Db
 				// The sortable "s" timestamp, for example 2000-01-31T14:05:09, serves as the
 				// unique value name, so two saves in the same second overwrite each other.
 				CConfigurationManager.WriteConfigString(
-								CConfigurationManager.Scope.CONFIG_USER, sKeyName + "\\KnownConnections",
+								CConfigurationManager.Scope.eUser, sKeyName + "\\KnownConnections",
 								System.DateTime.Now.ToString("s"), strVal);
 			}
 		}

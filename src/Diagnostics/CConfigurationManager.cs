@@ -10,13 +10,11 @@ namespace Allador.Diagnostics
 	public static class CConfigurationManager
 	{
 		/// <summary>
-		/// The callers name the one current-user scope in three ways; all are the same value.
+		/// Where settings are kept: the current user's registry.
 		/// </summary>
 		public enum Scope
 		{
 			eUser = 0,
-			User = eUser,
-			CONFIG_USER = eUser,
 		}
 
 		private static RegistryKey GetRoot(Scope scope)

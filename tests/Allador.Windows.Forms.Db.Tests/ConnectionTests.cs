@@ -18,7 +18,7 @@ namespace Allador.Windows.Forms.Db.Tests
 		const string LoginKey = Key + @"\LoginDlg";
 		const string KnownKey = LoginKey + @"\KnownConnections";
 		const string NoUser = "Data Source=127.0.0.1;Initial Catalog=allador_test";
-		const CConfigurationManager.Scope User = CConfigurationManager.Scope.User;
+		const CConfigurationManager.Scope User = CConfigurationManager.Scope.eUser;
 
 		public ConnectionTests()
 		{
