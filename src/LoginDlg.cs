@@ -493,7 +493,7 @@ namespace Allador.Windows.Forms.Db
 		private void UpdateControls()
 		{
 			textBoxDatabase.Text = m_sDatabase;
-			if (AuthentificationMethod == CDbObjectFactory.eAuthentificationMethod.WINDOWS)
+			if (AuthentificationMethod == CDbObjectFactory.eAuthentificationMethod.WindowsAuthentification)
 			{
 				// Under Windows authentication the current Windows account is only shown;
 				// m_sUsername is overwritten with it when OK is pressed.
@@ -577,12 +577,12 @@ namespace Allador.Windows.Forms.Db
 		/// <returns></returns>
 		private CDbObjectFactory.eAuthentificationMethod GetAuthentificationMethod()
 		{
-			CDbObjectFactory.eAuthentificationMethod eResult = CDbObjectFactory.eAuthentificationMethod.SQL;
+			CDbObjectFactory.eAuthentificationMethod eResult = CDbObjectFactory.eAuthentificationMethod.eServerAuthentification;
 			// Only the presence of the key counts, so "Integrated Security=false" still selects
 			// Windows authentication.
 			if (new DbConnectionStringBuilder { ConnectionString = m_sConnectionStringNoUser }.ContainsKey("Integrated Security"))
 			{
-				eResult = CDbObjectFactory.eAuthentificationMethod.WINDOWS;
+				eResult = CDbObjectFactory.eAuthentificationMethod.WindowsAuthentification;
 			}
 			return eResult;
 		}

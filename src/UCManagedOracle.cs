@@ -119,8 +119,8 @@ public class UCManagedOracle : UserControl
     private void InitAuthentificationMethodCombo()
     {
         comboBoxAuthentificationMethod.Items.Clear();
-        comboBoxAuthentificationMethod.Items.Add(new AuthentificationMethodItem(Resources.IDS_ORACLE_AUTHENTIFICATION, Data.Common.CDbObjectFactory.eAuthentificationMethod.ORACLE_AUTHENTIFICATION));
-        comboBoxAuthentificationMethod.Items.Add(new AuthentificationMethodItem(Resources.IDS_WINDOWS_AUTHENTIFICATION, Data.Common.CDbObjectFactory.eAuthentificationMethod.ORACLE_OS_AUTHENTIFICATION));
+        comboBoxAuthentificationMethod.Items.Add(new AuthentificationMethodItem(Resources.IDS_ORACLE_AUTHENTIFICATION, Data.Common.CDbObjectFactory.eAuthentificationMethod.eServerAuthentification));
+        comboBoxAuthentificationMethod.Items.Add(new AuthentificationMethodItem(Resources.IDS_WINDOWS_AUTHENTIFICATION, Data.Common.CDbObjectFactory.eAuthentificationMethod.WindowsAuthentification));
         comboBoxAuthentificationMethod.SelectedIndex = 0;
     }
 
@@ -139,8 +139,8 @@ public class UCManagedOracle : UserControl
 
     private Data.Common.CDbObjectFactory.eAuthentificationMethod GetSelectedAuthentificationMethod()
     {
-        // With nothing selected, the enum value 0 is returned.
-        Data.Common.CDbObjectFactory.eAuthentificationMethod authentificationMethod = 0;
+        // With nothing selected, eNone is returned.
+        Data.Common.CDbObjectFactory.eAuthentificationMethod authentificationMethod = Data.Common.CDbObjectFactory.eAuthentificationMethod.eNone;
 
         if (comboBoxAuthentificationMethod.SelectedItem != null)
         {
@@ -172,7 +172,7 @@ public class UCManagedOracle : UserControl
 
     private void comboBoxAuthentificationMethod_SelectedIndexChanged(object sender, EventArgs e)
     {
-        if (GetSelectedAuthentificationMethod() == Data.Common.CDbObjectFactory.eAuthentificationMethod.ORACLE_AUTHENTIFICATION)
+        if (GetSelectedAuthentificationMethod() == Data.Common.CDbObjectFactory.eAuthentificationMethod.eServerAuthentification)
         {
             textBoxUsername.ReadOnly = false;
             textBoxPassword.ReadOnly = false;
@@ -233,7 +233,7 @@ public class UCManagedOracle : UserControl
 
             // Database login adds User ID and Password even when they are empty. Any other method
             // adds only Integrated Security, with no credentials.
-            if (GetSelectedAuthentificationMethod() == Data.Common.CDbObjectFactory.eAuthentificationMethod.ORACLE_AUTHENTIFICATION)
+            if (GetSelectedAuthentificationMethod() == Data.Common.CDbObjectFactory.eAuthentificationMethod.eServerAuthentification)
             {
                 builder.Add("User ID", sUsername);
                 builder.Add("Password", sPassword);

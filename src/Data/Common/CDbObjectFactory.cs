@@ -20,19 +20,15 @@ namespace Allador.Data.Common
 		}
 
 		/// <summary>
-		/// The pages and dialogs name each sign-in method in several ways; each group is one value.
+		/// How a connection signs in.
 		/// </summary>
 		public enum eAuthentificationMethod
 		{
 			eNone = 0,
 			// the database's or server's own login
 			eServerAuthentification = 1,
-			SQL = eServerAuthentification,
-			ORACLE_AUTHENTIFICATION = eServerAuthentification,
 			// the Windows or operating system login
 			WindowsAuthentification = 2,
-			WINDOWS = WindowsAuthentification,
-			ORACLE_OS_AUTHENTIFICATION = WindowsAuthentification,
 		}
 
 		// ADO.NET invariant names, indexed by DataProviderClass; the Data Links dialog gives an OLE DB string
