@@ -389,9 +389,7 @@ namespace Allador.Windows.Forms.Db
         }
         protected override bool OnCancel()
         {
-            bool bResult = base.OnCancel();
-
-            return bResult;
+            return base.OnCancel();
         }
         /// <summary>
         /// The list settings are restored only when a list was attached; without one there is

@@ -257,8 +257,7 @@ namespace Allador.Windows.Forms.Db
 				}
 				else
 				{
-                    string sMessage = global::Allador.Windows.Forms.Db.Properties.Resources.IDS_EMPTY_RESULTSET;
-					CTrace.TraceError(sMessage);
+                    CTrace.TraceError(global::Allador.Windows.Forms.Db.Properties.Resources.IDS_EMPTY_RESULTSET);
 				}
 			}
             catch (Exception e)
@@ -274,11 +273,9 @@ namespace Allador.Windows.Forms.Db
 		#region Controls
 		private void UpdateKeyBindings()
 		{
-			char[] separator = new char[1];
-			separator[0] = ',';
 			// KeyAttributes is a comma-separated list, and spaces are removed first. For example
 			// "ID, SUB" gives "ID" and "SUB", matched exactly against control attribute names.
-			string[] sKeyStrings = DbKey.KeyAttributes.Replace(" ", "").Split(separator);
+			string[] sKeyStrings = DbKey.KeyAttributes.Replace(" ", "").Split(',');
 			foreach( string sKeyAttribute in sKeyStrings )
 			{
 				for( int i = 0; i < m_ControlArray.Count; i++ )
@@ -676,8 +673,7 @@ namespace Allador.Windows.Forms.Db
                     }
                     else
                     {
-                        string sMessage = global::Allador.Windows.Forms.Db.Properties.Resources.IDS_OPTIMISTIC_LOCKING_IS_LOCKED;
-                        CTrace.TraceError(sMessage);
+                        CTrace.TraceError(global::Allador.Windows.Forms.Db.Properties.Resources.IDS_OPTIMISTIC_LOCKING_IS_LOCKED);
                     }
                 }
 			}

@@ -85,12 +85,12 @@ namespace Allador.Windows.Forms.Db
 			}
 		}
 
-		[Browsable(false)]
-		[DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
 		/// <summary>
 		/// If set false this disables all database operations and effectively makes all controls readonly.
 		/// Setting it turns off the automatic permission lookup.
 		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Hidden)]
 		public bool HasWritePermission
 		{
 			get { return m_bHasWritePermission; }
@@ -114,7 +114,7 @@ namespace Allador.Windows.Forms.Db
 			if (!DesignMode)
 			{
 				m_ControlArray = new ArrayList();
-			};
+			}
 		}
 
 		private void CEntityDialog_Load(object sender, System.EventArgs e)

@@ -91,7 +91,6 @@ public class DbConfigDlg : Form
 
     private string RemoveUserPassword(string sConnectionString)
     {
-        string sResult;
         DbConnectionStringBuilder Builder = new DbConnectionStringBuilder();
         // An empty string parses to an empty builder and comes back empty.
         Builder.ConnectionString = sConnectionString;
@@ -103,9 +102,7 @@ public class DbConfigDlg : Form
         // The MySQL and DB2 pages write the password under its short name.
         Builder.Remove("Pwd");
 
-        sResult = Builder.ConnectionString;
-
-        return sResult;
+        return Builder.ConnectionString;
     }
 
     private void buttonDatasource_Click(object sender, EventArgs e)
@@ -128,9 +125,7 @@ public class DbConfigDlg : Form
         {
             string sProviderName = textBoxProviderName.Text;
             string sConnectionString = textBoxConnectionString.Text;
-            Data.Common.CDbObjectFactory Factory;
-
-            Factory = new Data.Common.CDbObjectFactory();
+            Data.Common.CDbObjectFactory Factory = new Data.Common.CDbObjectFactory();
 
             if (Factory.Initialize(sProviderName, sConnectionString))
             {

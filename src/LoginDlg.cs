@@ -242,7 +242,7 @@ namespace Allador.Windows.Forms.Db
 			// Fokus auf Password wenn möglich
 			if (m_sUsername != string.Empty && !textBoxPassword.ReadOnly)
 			{
-				ActiveControl = (Control)textBoxPassword;
+				ActiveControl = textBoxPassword;
 			}
 			// The button is hidden when no known connections were loaded, including when
 			// UserConfigKeyName is empty and loading was skipped.

@@ -333,7 +333,7 @@ namespace Allador.Windows.Forms.Db
 					conn.Open();
 					conn.Close();
 
-					if ((TestDb != null))
+					if (TestDb != null)
 					{
 						bResult = TestDb(sConnectionString, ref sStatusMessage);
 					}
