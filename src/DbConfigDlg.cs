@@ -59,7 +59,7 @@ public class DbConfigDlg : Form
         LoadSettings();
     }
 
-    private void DatabaseDlg_Load(object sender, EventArgs e)
+    private void DbConfigDlg_Load(object sender, EventArgs e)
     {
         // Keeps the dialog from shrinking below its laid-out size.
         this.MinimumSize = this.Size;
@@ -320,7 +320,7 @@ public class DbConfigDlg : Form
         this.MinimizeBox = false;
         this.Name = "DbConfigDlg";
         this.ShowInTaskbar = false;
-        this.Load += new EventHandler(this.DatabaseDlg_Load);
+        this.Load += new EventHandler(this.DbConfigDlg_Load);
         this.panel1.ResumeLayout(false);
         this.panel1.PerformLayout();
         ((ISupportInitialize)(this.pictureBoxWallNew)).EndInit();

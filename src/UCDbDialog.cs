@@ -46,7 +46,7 @@ namespace Allador.Windows.Forms.Db
 			if (!DesignMode)
 			{
 				m_DbRow.DbObjectFactory = DbObjectFactory;
-				ParentForm.FormClosing += new FormClosingEventHandler(CDbDialogEmbedded_FormClosing);
+				ParentForm.FormClosing += new FormClosingEventHandler(ParentForm_FormClosing);
 			}
 		}
 
@@ -380,7 +380,7 @@ namespace Allador.Windows.Forms.Db
 		}
 
 		/// <summary>
-		/// InsertDb wurde aus InsertDbEmeddedDialog erfolgreich aufgerufen
+		/// InsertDb wurde erfolgreich aufgerufen
 		/// </summary>
 		/// <param name="dbTransaction"></param>
 		/// <returns></returns>
@@ -489,7 +489,7 @@ namespace Allador.Windows.Forms.Db
 		}
 
 		/// <summary>
-		/// UpdateDb wurde aus UpdateDbEmeddedDialog erfolgreich aufgerufen
+		/// UpdateDb wurde erfolgreich aufgerufen
 		/// </summary>
 		/// <param name="dbTransaction"></param>
 		/// <returns></returns>
@@ -528,7 +528,7 @@ namespace Allador.Windows.Forms.Db
 		/// <summary>
 		/// Passiert wenn der Benutzer den Dialog schließt (X - Button)
 		/// </summary>
-		private void CDbDialogEmbedded_FormClosing(object sender, FormClosingEventArgs e)
+		private void ParentForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			// Returning false from OnCancel keeps the form open.
 			e.Cancel = !OnCancel();
